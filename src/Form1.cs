@@ -161,7 +161,7 @@ namespace Test
         {
             Bytescout.Scan.Scan scan = new Bytescout.Scan.Scan();
             scan.SaveTo = SaveTo.Files;
-            scan.OutputFormat = OutputFormat.PDF;
+            scan.OutputFormat = OutputFormat.PNG;
             scan.TransferFinished += scan_TransferFinished;
             scan.AcquireImagesAsync(Handle);
         }
