@@ -55,6 +55,8 @@ namespace Bytescout.Scan
             string[] files = Directory.GetFiles(source);
             Array.Sort(files, StringComparer.Ordinal);
             string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            if (SaveTo == SaveTo.Files)
+                Directory.CreateDirectory(folder);
             for (int i = 0; i < files.Length; i++)
             {
                 // A copy, so that the page file is not held open afterwards.
@@ -67,7 +69,6 @@ namespace Bytescout.Scan
                     scannedImages.Add(page);
                     continue;
                 }
-                Directory.CreateDirectory(folder);
                 string path = Path.Combine(folder, "page" + (i + 1) + "." + OutputFormat.ToString().ToLowerInvariant());
                 page.Save(path, ImageFormat.Png);
                 page.Dispose();
