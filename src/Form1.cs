@@ -127,6 +127,12 @@ namespace Test
         /// </summary>
         private void FillTabsWithImages(ArrayList images)
         {
+            // The old pages and their pictures are released, so files loaded from disk are let go.
+            for (int i = tabControl1.TabPages.Count - 1; i >= 0; i--)
+            {
+                ((PictureBox)tabControl1.TabPages[i].Controls[0]).Image.Dispose();
+                tabControl1.TabPages[i].Dispose();
+            }
             tabControl1.TabPages.Clear();
 
             for (int i = 0; i < images.Count; i++)
